@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no code.
+/// </summary>
+public class Peaple : MonoBehaviour {
+}
