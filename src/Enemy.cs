@@ -554,8 +554,8 @@ public class Enemy : MonoBehaviour
 
             }
 
-            // In RAG_DOLL the clip is no longer changed, so the last death animation stays in
-            // place.
+            // In RAG_DOLL the clip stays the death clip, even where an input change moved DEATH on
+            // to RAG_DOLL before this clip end.
             if(SpinalCord.EOutput.RAG_DOLL!=spinalCord.Output())
             {
                 currentAnimationName=currentAnimations[(int)spinalCord.Output()].name;
@@ -573,6 +573,8 @@ public class Enemy : MonoBehaviour
                         && true == spinalCord.GetInput(SpinalCord.EInput.EAT_STARTED))
                         spinalCord.InputChange(SpinalCord.EInput.EAT_STARTED, false);
             }
+            else
+                currentAnimationName=currentAnimations[(int)SpinalCord.EOutput.DEATH].name;
 
 
 
@@ -771,7 +773,8 @@ public class Enemy : MonoBehaviour
 
 
 
-        if (spinalCord.Output() == SpinalCord.EOutput.MOVE || spinalCord.Output() == SpinalCord.EOutput.ROTATE)
+        if (spinalCord.Output() == SpinalCord.EOutput.MOVE || spinalCord.Output() == SpinalCord.EOutput.ROTATE
+            || spinalCord.Output() == SpinalCord.EOutput.CRAWL_MOVE || spinalCord.Output() == SpinalCord.EOutput.CRAWL_ROTATE)
         {
             // It walks only when facing within 45° of the target; otherwise it stops and switches
             // to the rotate state.
