@@ -533,27 +533,6 @@ public class Enemy : MonoBehaviour
         {
             yield return new WaitForSeconds(thisAnimation.clip.length);
 
-            // Обработка временной реакции.
-            switch (spinalCord.Output())
-            {
-                case SpinalCord.EOutput.HIT_REACTION:
-                    // While the bumper stays in contact, each hit-reaction cycle deals another
-                    // hit.
-                    if (onBumper)
-                        Hit();
-                    else
-                        spinalCord.InputChange(SpinalCord.EInput.HIT, false);
-                    break;
-                case SpinalCord.EOutput.FALL:
-                    brain.InputChange(Brain.EInput.CRAWL, true);
-                    spinalCord.InputChange(SpinalCord.EInput.CRAWL, true);
-                    // The last entries of widthSteps and attackPoints are reserved for crawl mode.
-                    velocity = widthSteps[widthSteps.Length-1] / crawlAnimations[1].length;
-                    attackPoint=attackPoints[attackPoints.Length-1];
-                    break;
-
-            }
-
             // In RAG_DOLL the clip stays the death clip, even where an input change moved DEATH on
             // to RAG_DOLL before this clip end.
             if(SpinalCord.EOutput.RAG_DOLL!=spinalCord.Output())
@@ -575,6 +554,28 @@ public class Enemy : MonoBehaviour
             }
             else
                 currentAnimationName=currentAnimations[(int)SpinalCord.EOutput.DEATH].name;
+
+            // Обработка временной реакции.
+            // It comes after the clip is picked, so a hit reaction or fall plays its clip a cycle.
+            switch (spinalCord.Output())
+            {
+                case SpinalCord.EOutput.HIT_REACTION:
+                    // While the bumper stays in contact, each hit-reaction cycle deals another
+                    // hit.
+                    if (onBumper)
+                        Hit();
+                    else
+                        spinalCord.InputChange(SpinalCord.EInput.HIT, false);
+                    break;
+                case SpinalCord.EOutput.FALL:
+                    brain.InputChange(Brain.EInput.CRAWL, true);
+                    spinalCord.InputChange(SpinalCord.EInput.CRAWL, true);
+                    // The last entries of widthSteps and attackPoints are reserved for crawl mode.
+                    velocity = widthSteps[widthSteps.Length-1] / crawlAnimations[1].length;
+                    attackPoint=attackPoints[attackPoints.Length-1];
+                    break;
+
+            }
 
 
 
