@@ -161,8 +161,10 @@ public class Enemy : MonoBehaviour
             }
 
             // Eating must pass through EAT_END before anything else, even a hit or fall, whenever
-            // the brain stops choosing EATER.
-            if (priorOutput == EOutput.EAT_LOOP || priorOutput == EOutput.EAT_START)
+            // the brain stops choosing EATER. EAT_END holds until its clip is picked, which clears
+            // EAT_STARTED.
+            if (priorOutput == EOutput.EAT_LOOP || priorOutput == EOutput.EAT_START
+                || (priorOutput == EOutput.EAT_END && true == inputs[(int)EInput.EAT_STARTED]))
             {
                 if (brainOutput != Brain.EOutput.EATER)
                 {
