@@ -18,8 +18,9 @@ namespace UnityEngine
 
     /// <summary>
     /// The scene and its frame loop. Each frame: Start for components that have not started (and
-    /// for those that these Starts make), FixedUpdate, the physics step, Update, the coroutines that are due, OnGUI, then the
-    /// Destroys that are due. Message methods are found by name, private ones too.
+    /// for those that these Starts make), FixedUpdate, the physics step, Update, the coroutines
+    /// that are due, OnGUI, then the Destroys that are due. Message methods are found by name,
+    /// private ones too.
     /// </summary>
     public static class Scene
     {
