@@ -10,7 +10,6 @@ public class JobTests : SceneTest
     [Fact]
     public void J1_SpawnTopsUpEachSecondAtPointsInsideTheBand()
     {
-        Quaternion ahead = Quaternion.LookRotation(new Vector3(0, 0, 1));
         Level.Point("Spawnpoint", new Vector3(20, 1, 0), ahead, new Vector3(4, 1, 6));
         Level.Point("Spawnpoint", new Vector3(5, 1, 0), ahead, new Vector3(4, 1, 6));
         Level.Point("Spawnpoint", new Vector3(0, 1, 60), ahead, new Vector3(4, 1, 6));
@@ -121,11 +120,11 @@ public class JobTests : SceneTest
     {
         Spawner(new Vector3(0, 1, 29));
         Vector3 foodPlace = new Vector3(0, 1, 35);
-        UnityEngine.Object.Instantiate(food, foodPlace, Quaternion.LookRotation(new Vector3(0, 0, 1)));
+        UnityEngine.Object.Instantiate(food, foodPlace, ahead);
 
         Assert.True(RunUntil(() => AtFood() == 1, 3));
         Enemy eater = Enemies()[0];
-        spawn.spawnPoints = new[] { Level.Point("Spawnpoint", new Vector3(0, 1, 41), Quaternion.LookRotation(new Vector3(0, 0, 1)), new Vector3(0, 1, 0)) };
+        spawn.spawnPoints = new[] { Level.Point("Spawnpoint", new Vector3(0, 1, 41), ahead, new Vector3(0, 1, 0)) };
         spawn.botsNumber = 2;
         Assert.True(RunUntil(() => Clip(eater) == "eat start", 1.1f));
         Assert.True(RunUntil(() => Clip(eater) == "eat loop", 1.1f));
@@ -161,7 +160,7 @@ public class JobTests : SceneTest
     [Fact]
     public void J7_ResetButtonPutsTheCarOnTheNearestResetPoint()
     {
-        Level.Point("ResetPoint", new Vector3(0, 1, -40), Quaternion.LookRotation(new Vector3(0, 0, 1)), new Vector3(1, 1, 1));
+        Level.Point("ResetPoint", new Vector3(0, 1, -40), ahead, new Vector3(1, 1, 1));
         Level.Point("ResetPoint", new Vector3(30, 1, 0), Quaternion.LookRotation(new Vector3(-1, 0, 0)), new Vector3(1, 1, 1));
         Level.Buttons();
         car.transform.position = new Vector3(20, 1, 5);

@@ -13,7 +13,7 @@ public class RuleTests : SceneTest
         // Attack (player visible and near) over eating free food.
         Spawner(new Vector3(1.5f, 1, 0));
         enemySettings.widthSteps = new[] { 0f, 0, 0 };
-        Object.Instantiate(food, new Vector3(1.5f, 1, 0), new Quaternion(0, 0, 0, 1));
+        Object.Instantiate(food, new Vector3(1.5f, 1, 0), ahead);
         Scene.Run(1.1f);
         Assert.Equal("attack", Clip(Enemies()[0]));
 
@@ -32,7 +32,7 @@ public class RuleTests : SceneTest
         Spawner(new Vector3(1.5f, 1, 0));
         enemySettings.crawlPartHealth = 1;
         enemySettings.widthSteps = new[] { 0f, 0, 0.6f };
-        Transform meal = (Transform)Object.Instantiate(food, new Vector3(1.5f, 1, -20), new Quaternion(0, 0, 0, 1));
+        Transform meal = (Transform)Object.Instantiate(food, new Vector3(1.5f, 1, -20), ahead);
         Scene.Run(1.1f);
         Enemy crawler = Enemies()[0];
         Assert.Equal("fall", Clip(crawler));
@@ -104,7 +104,7 @@ public class RuleTests : SceneTest
         enemySettings.minHealth = enemySettings.maxHealth = health;
         enemySettings.widthSteps = new[] { 0f, 0, 0 };
         if (eating)
-            Object.Instantiate(food, new Vector3(0, 1, 30), new Quaternion(0, 0, 0, 1));
+            Object.Instantiate(food, new Vector3(0, 1, 30), ahead);
         Scene.Run(2.1f);
         car.transform.position = new Vector3(0, 1, 26);
         car.rigidbody.velocity = new Vector3(0, 0, 2);

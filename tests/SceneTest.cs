@@ -11,6 +11,7 @@ using Xunit;
 /// </summary>
 public abstract class SceneTest
 {
+    protected static readonly Quaternion ahead = Quaternion.LookRotation(new Vector3(0, 0, 1));
     protected GameObject car;
     protected Spawn spawn;
     protected Enemy enemySettings;
@@ -38,7 +39,7 @@ public abstract class SceneTest
     protected void Spawner(params Vector3[] points)
     {
         foreach (Vector3 p in points)
-            Level.Point("Spawnpoint", p, Quaternion.LookRotation(new Vector3(0, 0, 1)), new Vector3(0, 1, 0));
+            Level.Point("Spawnpoint", p, ahead, new Vector3(0, 1, 0));
         spawn = Level.Spawn(car.transform);
         spawn.botsNumber = spawn.createPerSecond = 1;
         spawn.minDistance = 1;

@@ -68,12 +68,13 @@ namespace UnityEngine
                     colliders.AddRange(o.components.FindAll(c => c is Collider).ConvertAll(c => (Collider)c));
                 }
 
+            List<Rigidbody> bodies = colliders.ConvertAll(c => c.body);
             HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (a.body != b.body
+                    if (bodies[i] != bodies[j]
                         && Vector3.Distance(a.transform.position, b.transform.position) < a.radius + b.radius)
                         touching.Add((a, b));
                 }
