@@ -105,15 +105,13 @@ namespace UnityEngine
 
         private static void Tell(Collider self, Collider other, bool trigger, string phase)
         {
+            object about = trigger ? (object)other : new Collision
+            {
+                relativeVelocity = Velocity(other) - Velocity(self),
+                gameObject = other.gameObject
+            };
             foreach (Component script in self.gameObject.components.ToArray())
-                if (trigger)
-                    Scene.Send(script, "OnTrigger" + phase, other);
-                else
-                    Scene.Send(script, "OnCollision" + phase, new Collision
-                    {
-                        relativeVelocity = Velocity(other) - Velocity(self),
-                        gameObject = other.gameObject
-                    });
+                Scene.Send(script, (trigger ? "OnTrigger" : "OnCollision") + phase, about);
         }
 
         private static Vector3 Velocity(Collider collider)

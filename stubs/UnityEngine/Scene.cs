@@ -133,8 +133,10 @@ namespace UnityEngine
         /// </summary>
         internal static void Send(Component target, string message, params object[] args)
         {
+            if (!(target is MonoBehaviour) || !target || !target.gameObject.inScene)
+                return;
             MethodInfo method = target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (target is MonoBehaviour && target && target.gameObject.inScene && method != null)
+            if (method != null)
                 method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
     }
