@@ -48,8 +48,9 @@ public static class Level
         spawn.maxDistance = 45;
         spawn.createPerSecond = 2;
         spawn.playerTransform = player;
-        spawn.enemyPrefab = EnemyPrefab().transform;
-        spawn.animationPrefabs = new[] { BodyPrefab("Zombie A"), BodyPrefab("Zombie B") };
+        Enemy enemy = EnemyPrefab();
+        spawn.enemyPrefab = enemy.transform;
+        spawn.animationPrefabs = new[] { BodyPrefab("Zombie A", enemy), BodyPrefab("Zombie B", enemy) };
 
         GameObject food = Scene.Prefab("Eat");
         food.tag = "Eat";
@@ -62,7 +63,7 @@ public static class Level
     /// The enemy: tag "Enemy", a Rigidbody, a collider, and Enemy with every clip array filled.
     /// widthSteps and attackPoints run parallel to the walk and attack clips, plus a last crawl entry.
     /// </summary>
-    private static GameObject EnemyPrefab()
+    private static Enemy EnemyPrefab()
     {
         GameObject prefab = Scene.Prefab("Enemy");
         prefab.tag = "Enemy";
@@ -70,7 +71,7 @@ public static class Level
         prefab.AddComponent<Collider>();
         Enemy enemy = prefab.AddComponent<Enemy>();
         enemy.arisesAnimation = Clips(2, "arise");
-        enemy.idlesAnimation = Clips(2, "idle", "sway");
+        enemy.idlesAnimation = Clips(1, "idle", "sway");
         enemy.walksAnimation = Clips(1, "walk", "shamble");
         enemy.hitReactionsAnimation = Clips(1, "hit");
         enemy.attacksAnimation = Clips(1, "attack", "bite");
@@ -86,17 +87,23 @@ public static class Level
         enemy.aHit = Sound("hit", 0.5f);
         enemy.aDeath = Sound("death", 1.5f);
         enemy.aAttack = Sound("attack", 0.5f);
-        return prefab;
+        return enemy;
     }
 
     /// <summary>
-    /// The model that Spawn puts under each enemy: an Animation with its default clip, and a
-    /// SkinnedMeshRenderer.
+    /// The model that Spawn puts under each enemy: an Animation that holds the enemy's clips, the
+    /// first idle clip its default, and a SkinnedMeshRenderer.
     /// </summary>
-    private static Transform BodyPrefab(string name)
+    private static Transform BodyPrefab(string name, Enemy enemy)
     {
         GameObject body = Scene.Prefab(name);
-        body.AddComponent<Animation>().clip = Clips(1, "idle")[0];
+        Animation animation = body.AddComponent<Animation>();
+        animation.clip = enemy.idlesAnimation[0];
+        foreach (AnimationClip[] clips in new[] { enemy.idlesAnimation, enemy.walksAnimation, enemy.hitReactionsAnimation,
+            enemy.attacksAnimation, enemy.deathsAnimation, enemy.rotatesAnimation, enemy.eatAnimations, enemy.crawlAnimations,
+            new[] { enemy.fallAnimation } })
+            foreach (AnimationClip clip in clips)
+                animation.AddClip(clip, clip.name);
         body.AddComponent<SkinnedMeshRenderer>();
         return body.transform;
     }

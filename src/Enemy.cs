@@ -533,7 +533,7 @@ public class Enemy : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds(thisAnimation.clip.length);
+            yield return new WaitForSeconds(thisAnimation[currentAnimationName].length);
 
             // In RAG_DOLL the clip stays the death clip, even where an input change moved DEATH on
             // to RAG_DOLL before this clip end.
@@ -743,7 +743,7 @@ public class Enemy : MonoBehaviour
                 //свойства рейкаста - не видит нужные объекты.
                 //доп. движения объекта коллайдера для рейкаста.
                     //текущая модель гуано-ки возможно затормозит.
-                if (spinalCord.Output() == SpinalCord.EOutput.ROTATE)
+                if (spinalCord.Output() == SpinalCord.EOutput.ROTATE || spinalCord.Output() == SpinalCord.EOutput.CRAWL_ROTATE)
                     NewVirtualPurpose();
                 angleVal = AngleTo(virtualPurpose);
                 RotateTo(virtualPurpose, angleVal);

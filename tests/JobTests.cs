@@ -88,19 +88,19 @@ public class JobTests : SceneTest
 
         car.rigidbody.velocity = new Vector3(0, 0, -30);
         Assert.True(RunUntil(() => Named("Blood").Length == 2, 1));
-        Assert.True(RunUntil(() => Clip(enemy) == "death", 1.1f));
         AudioSource sound = Named("One shot audio")[0].GetComponent<AudioSource>();
         Assert.Same(enemySettings.aDeath, sound.clip);
         Assert.True(sound.isPlaying);
+        Assert.True(RunUntil(() => Clip(enemy) == "death", 2.1f));
         car.rigidbody.velocity = new Vector3(0, 0, 10);
         Scene.Run(3);
         Assert.Equal("death", Clip(enemy));
     }
 
     [Theory]
-    [InlineData(3, "attack", 0.5f)]
-    [InlineData(1, "crawl attack", 0.7f)]
-    public void J4_EnemyInTheMainTriggerAttacksAtItsAttackPoint(float crawlPartHealth, string clip, float attackPoint)
+    [InlineData(3, "attack", 0.5f, 1)]
+    [InlineData(1, "crawl attack", 0.7f, 2)]
+    public void J4_EnemyInTheMainTriggerAttacksAtItsAttackPoint(float crawlPartHealth, string clip, float attackPoint, float cycle)
     {
         Spawner(new Vector3(1.5f, 1, 0));
         enemySettings.widthSteps = new[] { 0f, 0, 0 };
@@ -113,6 +113,13 @@ public class JobTests : SceneTest
         Assert.Equal(1, CarSS.Health);
         Scene.Run(0.2f);
         Assert.InRange(1 - CarSS.Health, enemySettings.minHitHealthPlayer, enemySettings.maxHitHealthPlayer);
+
+        // The next attack cycle starts at the end of the attack clip.
+        float health = CarSS.Health;
+        Scene.Run(cycle - 0.2f);
+        Assert.Equal(health, CarSS.Health);
+        Scene.Run(0.2f);
+        Assert.True(CarSS.Health < health);
     }
 
     [Fact]

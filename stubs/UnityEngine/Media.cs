@@ -1,10 +1,22 @@
 // Stand-in for the Unity engine (its 4.x API): animation, rendering, sound and the on-screen GUI,
 // with no renderer and no sound device: they only keep the state that the scripts set.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class AnimationClip : Object
     {
         public float length;
+    }
+
+    /// <summary>
+    /// The state of one clip that an Animation holds.
+    /// </summary>
+    public class AnimationState
+    {
+        public AnimationClip clip;
+
+        public float length { get { return clip.length; } }
     }
 
     public class Animation : Component
@@ -18,6 +30,28 @@ namespace UnityEngine
         /// The name of the clip that CrossFade last made the one playing.
         /// </summary>
         public string playing { get; private set; }
+
+        /// <summary>
+        /// The clips it holds by name, which AddClip fills; a copy shares them with its original.
+        /// </summary>
+        public Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+
+        /// <summary>
+        /// The state of the clip of that name, or null where it holds none.
+        /// </summary>
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationClip held;
+                return clips.TryGetValue(name, out held) ? new AnimationState { clip = held } : null;
+            }
+        }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            clips[newName] = clip;
+        }
 
         public void CrossFade(string animation)
         {
