@@ -82,6 +82,7 @@ public class JobTests : SceneTest
         Assert.Single(Named("Blood"));
         Assert.True(RunUntil(() => Clip(enemy) == "fall", 1.1f));
         Assert.True(RunUntil(() => Clip(enemy) == "crawl", 1.1f));
+        float crawlStart = Time.time;
         Assert.True(RunUntil(() => enemy.rigidbody.velocity.magnitude > 0, 1));
         Assert.Equal(0.3f, enemy.rigidbody.velocity.magnitude, 3);
         Assert.Empty(Named("One shot audio"));
@@ -91,7 +92,9 @@ public class JobTests : SceneTest
         AudioSource sound = Named("One shot audio")[0].GetComponent<AudioSource>();
         Assert.Same(enemySettings.aDeath, sound.clip);
         Assert.True(sound.isPlaying);
+        // Death waits for the end of the 2 s crawl clip.
         Assert.True(RunUntil(() => Clip(enemy) == "death", 2.1f));
+        Assert.InRange(Time.time, crawlStart + 1.9f, crawlStart + 2.1f);
         car.rigidbody.velocity = new Vector3(0, 0, 10);
         Scene.Run(3);
         Assert.Equal("death", Clip(enemy));
