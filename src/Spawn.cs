@@ -83,7 +83,7 @@ public class Spawn : MonoBehaviour {
                     Instantiate(
                         eatPrefab,
                         NewPosition(spawnPoint),
-                        spawnPoint.transform.rotation);
+                        spawnPoint.rotation);
                 }
             }
             yield return new WaitForSeconds(1);
