@@ -719,14 +719,14 @@ public class Enemy : MonoBehaviour
      private void RotateTo(Vector3 position, float angle)
      {
          float frameTurnSpeed = turnSpeed * Time.deltaTime;         
-         Quaternion hitDirection = Quaternion.LookRotation(position - thisTransform.position);
+         Quaternion targetRotation = Quaternion.LookRotation(position - thisTransform.position);
          // Zeroing x and z keeps only the yaw part of the look rotation, which is roughly the same
          // as turning about the vertical axis alone.
-         hitDirection.x = 0;
-         hitDirection.z = 0;
+         targetRotation.x = 0;
+         targetRotation.z = 0;
          // The turn is skipped when the remaining angle is below one frame's turn step.
          if (frameTurnSpeed < angle)
-             thisTransform.rotation = Quaternion.Slerp(thisTransform.rotation, hitDirection, frameTurnSpeed / angle);
+             thisTransform.rotation = Quaternion.Slerp(thisTransform.rotation, targetRotation, frameTurnSpeed / angle);
      }
 
     void Locomotion()
