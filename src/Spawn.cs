@@ -63,11 +63,11 @@ public class Spawn : MonoBehaviour {
                     // Can go past botsNumber by up to createPerSecond - 1 in one tick.
                     for (int q = 0; q < createPerSecond; q++)
                     {
-                        Transform spawnPointRow = spawnPointsDistance[Random.Range(0, e)].transform;
+                        Transform enemySpawnPoint = spawnPointsDistance[Random.Range(0, e)].transform;
 
                         Transform newEnemy = (Transform)Instantiate(enemyPrefab,
-                            NewPosition(spawnPointRow),
-                            spawnPointRow.rotation);
+                            NewPosition(enemySpawnPoint),
+                            enemySpawnPoint.rotation);
 
                         Transform newAnimation = (Transform)Instantiate(animationPrefabs[Random.Range(0, animationPrefabs.Length)]);
                         newAnimation.parent = newEnemy;
@@ -75,7 +75,7 @@ public class Spawn : MonoBehaviour {
                         newAnimation.localRotation = new Quaternion(0, 0, 0, 1);
 
                         // The spawn point's z scale becomes the wander radius.
-                        newEnemy.gameObject.GetComponent<Enemy>().Init(spawnPointRow, spawnPointRow.localScale.z);
+                        newEnemy.gameObject.GetComponent<Enemy>().Init(enemySpawnPoint, enemySpawnPoint.localScale.z);
                     }
 
                     // One food item comes with each batch of enemies.
