@@ -91,14 +91,13 @@ public static class Level
     }
 
     /// <summary>
-    /// The model that Spawn puts under each enemy: an Animation that holds the enemy's clips, the
-    /// first idle clip its default, and a SkinnedMeshRenderer.
+    /// The model that Spawn puts under each enemy: an Animation that holds the enemy's clips, and a
+    /// SkinnedMeshRenderer.
     /// </summary>
     private static Transform BodyPrefab(string name, Enemy enemy)
     {
         GameObject body = Scene.Prefab(name);
         Animation animation = body.AddComponent<Animation>();
-        animation.clip = enemy.idlesAnimation[0];
         foreach (AnimationClip[] clips in new[] { enemy.idlesAnimation, enemy.walksAnimation, enemy.hitReactionsAnimation,
             enemy.attacksAnimation, enemy.deathsAnimation, enemy.rotatesAnimation, enemy.eatAnimations, enemy.crawlAnimations,
             new[] { enemy.fallAnimation } })

@@ -22,11 +22,6 @@ namespace UnityEngine
     public class Animation : Component
     {
         /// <summary>
-        /// The default clip; CrossFade leaves it as it is.
-        /// </summary>
-        public AnimationClip clip;
-
-        /// <summary>
         /// The name of the clip that CrossFade last made the one playing.
         /// </summary>
         public string playing { get; private set; }
